@@ -1,0 +1,211 @@
+using System;
+using System.IO;
+
+namespace Sage.Data.Pervasive.Transactional
+{
+	/// <summary>
+	/// Summary description for EstimatingDataConnection.
+	/// </summary>
+	internal class EstimatingDataConnection : IDataConnection
+	{
+		#region Constants
+
+		const string
+			InternalPrefix = "ZZ",
+			Data_DataTypeSuffix = "DATA",
+			InternalData_DataTypeSuffix = InternalPrefix + "_" + Data_DataTypeSuffix; // Primarily used with V_COMPANY_SCHEMA
+
+		const string
+			TableName_FileScan_Data = InternalPrefix + "_FILE_SCAN_" + Data_DataTypeSuffix,
+			TableName_TableFileScan_Data = InternalPrefix + "_TABLE_FILE_SCAN_" + Data_DataTypeSuffix,
+			TableName_DictFileScan_Data = InternalPrefix + "_DICT_FILE_SCAN_" + Data_DataTypeSuffix;
+
+		#endregion
+
+		#region Instance Data
+		private ConnectState _state;
+		private string _dbq;
+		private NameMode _naming;
+		private string _uid;
+		private string _pwd;
+
+		private TransactionGroup _tg;
+		private DatabaseManager _db;
+		#endregion
+
+		public EstimatingDataConnection()
+		{
+			_state = ConnectState.Closed;
+			_dbq = string.Empty;
+			_naming = NameMode.Ntfs;
+			_uid = string.Empty;
+			_pwd = string.Empty;
+			_tg = null;
+			_db = null;
+		}
+
+		~EstimatingDataConnection()
+		{
+			Close();
+		}
+
+		private void OpenInitialization()
+		{
+			InitFileScanFactory();
+			InitTableFileScanFactory();
+			InitDctCursorFactory();
+			InitIOCursorFactory();
+		}
+
+		/// <summary>
+		/// All three extensions share one set of constructor arguments and scan only the database
+		/// folder.
+		/// </summary>
+		private void InitFileScanFactory()
+		{
+			var cf = new FileScanCursorFactory(this);
+			var dat = new FileScanner();
+
+
+			var ctorArgs = new object[2] { typeof(TsioDataFile), true };
+			dat.AddSpecification(_dbq, "*.PEE", ctorArgs);
+			dat.AddSpecification(_dbq, "*.PWT", ctorArgs);
+			dat.AddSpecification(_dbq, "*.BOW", ctorArgs);
+
+			cf.Add(TableName_FileScan_Data, dat);
+			_db.AddFactory(cf);
+		}
+
+		private void InitTableFileScanFactory()
+		{
+			var cf = new TableFileScanCursorFactory(this);
+			cf.Add(TableName_TableFileScan_Data, TableName_FileScan_Data, true);
+			cf.Add(TableName_DictFileScan_Data, TableName_FileScan_Data, false);
+			_db.AddFactory(cf);
+		}
+
+		private void InitDctCursorFactory()
+		{
+			var cf = new DictionaryCursorFactory(this);
+			cf.Add(Data_DataTypeSuffix, TableName_FileScan_Data, typeof(DictionaryFileManager));
+			cf.Add(InternalData_DataTypeSuffix, TableName_DictFileScan_Data, typeof(DictionaryFileManager));
+			_db.AddFactory(cf);
+		}
+
+		private void InitIOCursorFactory()
+		{
+			var cf = new IOCursorFactory(this);
+			cf.Add(Data_DataTypeSuffix);
+			_db.AddFactory(cf);
+		}
+
+		#region IDataConnection Members
+
+		public string DatabaseQualifier
+		{
+			get { return _dbq; }
+			set { Validations.ClosedConnectState(_state); _dbq = value; }
+		}
+
+		public NameMode NamingMode
+		{
+			get { return _naming; }
+			set { Validations.ClosedConnectState(_state); _naming = value; }
+		}
+
+		public string UserID
+		{
+			get { return _uid; }
+			set { Validations.ClosedConnectState(_state); _uid = value; }
+		}
+
+		public string Password
+		{
+			get { return _pwd; }
+			set { Validations.ClosedConnectState(_state); _pwd = value; }
+		}
+
+		public ConnectState State { get { return _state; } }
+
+		public IDataSchema Schema
+		{
+			get { Validations.OpenConnectState(_state); return _db; }
+		}
+
+		public int TransactionGroup
+		{
+			get { Validations.OpenConnectState(_state); return _tg.Number; }
+		}
+
+		public void Open()
+		{
+			Validations.ClosedConnectState(_state);
+			bool no_open_errors = true;
+			try
+			{
+				// Unlike EstimatingDatabaseConnection, State is set before the folder check, so a
+				// missing folder still runs Close on the partly built state.
+				_state = ConnectState.Open;
+				if (!Directory.Exists(_dbq))
+				{
+					throw new ArgumentException(string.Format("Estimating Data Connection\nDirectory does not exist:\n  DatabaseQualifier={0}",
+						_dbq));
+				}
+
+				_tg = new TransactionGroup();
+				_db = new DatabaseManager("Estimating Data", this);
+				OpenInitialization();
+				no_open_errors = false;
+			}
+			finally
+			{
+				if (no_open_errors) { Close(); }
+			}
+		}
+
+		public void Close()
+		{
+			if (_state == ConnectState.Open)
+			{
+				if (_tg != null) { _tg.Close(); }
+				if (_db != null) { _db.Close(); }
+				_state = ConnectState.Closed;
+			}
+		}
+
+		/// <summary>
+		/// The dictionary name is joined to the estimating dictionaries folder; close and reopen
+		/// rebuild the scan tables.
+		/// </summary>
+		public void CreateFile(string filename, string dictionaryname)
+		{
+			filename = Sage.Configuration.Paths.ResolveUrl(filename);
+			dictionaryname = Path.Combine(Sage.Configuration.Paths.EstimatingPaths.DictionariesFolder, dictionaryname);
+
+			// Create a file:
+			var file = new TsioDataFile(null);
+			file.Create(filename, dictionaryname, 0, 0, TransactionGroup, CursorMode.Normal);
+			file.Close();
+
+			Close();
+			Open();
+		}
+
+		public IDataCursor CreateCursor(string name)
+		{
+			return CreateCursor(name, CursorMode.Scan, true);
+		}
+
+		public IDataCursor CreateCursor(string name, CursorMode mode, bool open_incompatible)
+		{
+			return _db.CursorFactory(name, mode, open_incompatible);
+		}
+
+		public IDataTransaction BeginTransaction()
+		{
+			return new TsioTransaction(this);
+		}
+
+		#endregion
+	}
+}

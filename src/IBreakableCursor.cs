@@ -1,0 +1,13 @@
+namespace Sage.Data.Pervasive.Transactional
+{
+	/// <summary>
+	/// Summary description for IBreakable.
+	/// </summary>
+	internal interface IBreakableCursor
+	{
+		/// <summary>
+		/// Interrupts a running cursor.
+		/// </summary>
+		void Break();
+	}
+}
