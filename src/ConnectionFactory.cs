@@ -18,6 +18,7 @@ namespace Sage.Data.Pervasive.Transactional
 			s_providers = new System.Collections.Hashtable();
 			s_providers["Accounting Data"] = typeof(AccountingDataConnection);
 			s_providers["Estimating Data"] = typeof(EstimatingDataConnection);
+			s_providers["Estimating Database"] = typeof(EstimatingDatabaseConnection);
 			s_providers["System"] = typeof(SystemConnection);
 		}
 

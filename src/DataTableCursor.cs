@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using Sage.Data.Pervasive.Marshaller;
 
 namespace Sage.Data.Pervasive.Transactional {
 
@@ -7,7 +8,7 @@ namespace Sage.Data.Pervasive.Transactional {
 	/// Cursor over an in-memory DataTable; index 0 is the primary key, and positions run from -1
 	/// (before first) to Count (after last).
 	/// </summary>
-	internal sealed class DataTableCursor : DataRecordBufferBase, IDataCursor, IBreakableCursor {
+	internal class DataTableCursor : DataRecordBufferBase, IDataCursor, IBreakableCursor {
 
 		private CursorState _state;
 

@@ -116,7 +116,7 @@ namespace Sage.Data.Pervasive.Transactional
 				backendConn = new AccountingDataConnection();
 				// Example: with _dbq "C:\Est", the qualifier becomes
 				// "C:\Est\PVData\BOS_DAT\AttachedFiles".
-				backendConn.DatabaseQualifier = Path.Combine(_dbq, @"PVData\BOS_DAT\AttachedFiles");
+				backendConn.DatabaseQualifier = Path.Combine(_dbq, "PVData", "BOS_DAT", "AttachedFiles");
 				backendConn.Open();
 				cf.Add("Embed_Bos", backendConn);
 			}
@@ -128,7 +128,7 @@ namespace Sage.Data.Pervasive.Transactional
 			try
 			{
 				backendConn = new AccountingDataConnection();
-				backendConn.DatabaseQualifier = Path.Combine(_dbq, @"PVData\PES_DAT\AttachedFiles");
+				backendConn.DatabaseQualifier = Path.Combine(_dbq, "PVData", "PES_DAT", "AttachedFiles");
 				backendConn.Open();
 				cf.Add("Embed_Pes", backendConn);
 			}

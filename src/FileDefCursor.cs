@@ -1,4 +1,5 @@
 using System;
+using Sage.Data.Pervasive.Marshaller;
 
 namespace Sage.Data.Pervasive.Transactional
 {

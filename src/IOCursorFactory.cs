@@ -59,8 +59,8 @@ namespace Sage.Data.Pervasive.Transactional {
 
 			TableTypeInfo ti = new TableTypeInfo(dataType);
 
-			// Naming modes not listed leave the manager null, and GetTables then fails on that
-			// type.
+			// Naming modes not listed leave the manager null, and that type then offers no
+			// tables.
 			switch (_con.NamingMode) {
 
 				case NameMode.DictList:
@@ -96,6 +96,12 @@ namespace Sage.Data.Pervasive.Transactional {
 			ArrayList tables = new ArrayList();
 
 			foreach (TableTypeInfo ti in _tableTypes.Values) {
+
+				if (ti.DataFileManager == null) {
+
+					continue;
+
+				}
 
 				foreach (string tableName in ti.DataFileManager.TableNames) {
 

@@ -1,0 +1,10 @@
+namespace Sage.Data.Pervasive
+{
+	/// <summary>
+	/// A folder of data files opened on the file engine.
+	/// </summary>
+	public interface IVirtualDataFolder
+	{
+		void Close();
+	}
+}
