@@ -274,7 +274,7 @@ namespace Sage.Data.Pervasive.Transactional
     /// Navigation and field checks for any cursor a derived fixture assigns to CursorUnderTest. The
     /// tests assume RecordCount matches what fetching actually yields.
     /// </summary>
-    public class CursorValidationLevelOne
+    public abstract class CursorValidationLevelOne
     {
         #region Private data
         IDataCursor _cursor;

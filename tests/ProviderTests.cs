@@ -174,6 +174,7 @@ namespace Sage.Data.Pervasive.Transactional
         [TestCase ("System", "local")]
         [TestCase ("Accounting Data", "Construction Sample Data")]
         [TestCase ("Estimating Data", "Estimates")]
+        [TestCase ("Estimating Database", "Estimating Database")]
         public void Transactions (String provider, String folder)
         {
             IDataConnection con = TestData.Open (provider, provider == "System" ? folder : TestData.Sample (folder), NameMode.Ntfs);
