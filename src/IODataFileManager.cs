@@ -39,9 +39,13 @@ namespace Sage.Data.Pervasive.Transactional {
 
 			IDataCursor files = _con.CreateCursor("ZZ_FILE_SCAN_" + dataType);
 
+			// The manager opens each scanned file's dictionary through the type in its TAG, and
+			// closes the last one with the scan.
+			DictionaryFileManager dictionaries = new DictionaryFileManager(folder, files);
+
 			try {
 
-				IDataRecordBuffer buffer = files.RecordBuffer;
+				IDataRecordBuffer buffer = dictionaries.FileBuffer;
 
 				for (bool next = files.FetchFirst(); next; next = files.FetchNext()) {
 
@@ -51,31 +55,18 @@ namespace Sage.Data.Pervasive.Transactional {
 
 					IODataFileCache cache = new IODataFileCache(folder, fullName, type, _con.TransactionGroup);
 
-					IVirtualDictionaryFile file = (IVirtualDictionaryFile)Activator.CreateInstance(type, folder);
-					file.Open(fullName, CursorMode.Normal);
+					IVirtualDictionary dictionary = dictionaries.Dictionary;
+					FileDef fileDef = dictionary.GetFileDef();
 
-					try {
+					for (int num = 1; num <= fileDef.NumRecords; num++) {
 
-						IVirtualDictionary dictionary = file.Dictionary;
-						FileDef fileDef = dictionary.GetFileDef();
-
-						for (int num = 1; num <= fileDef.NumRecords; num++) {
-
-							AddTable(prefix + RecordTableName(dictionary.GetRecordDef(num)), TableTypes.Record, num, cache);
-
-						}
-
-						for (int num = 1; num <= fileDef.NumHeaders; num++) {
-
-							AddTable(prefix + HeaderTableName(dictionary.GetHeadDef(num)), TableTypes.Header, num, cache);
-
-						}
+						AddTable(prefix + RecordTableName(dictionary.GetRecordDef(num)), TableTypes.Record, num, cache);
 
 					}
 
-					finally {
+					for (int num = 1; num <= fileDef.NumHeaders; num++) {
 
-						file.Close();
+						AddTable(prefix + HeaderTableName(dictionary.GetHeadDef(num)), TableTypes.Header, num, cache);
 
 					}
 
@@ -85,7 +76,7 @@ namespace Sage.Data.Pervasive.Transactional {
 
 			finally {
 
-				files.Close();
+				dictionaries.Close();
 
 			}
 
