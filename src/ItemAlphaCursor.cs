@@ -187,9 +187,7 @@ namespace Sage.Data.Pervasive.Transactional
                 //-----------------------------------------------
                 base.PutInt32(1, saveFetch);
                 base.PutInt32(2, saveMode);
-                // Restores the position from FILE_ID and ITEM_ID in this buffer. The field
-                // cursor's FetchEQ uses the FIELD_ID already in its own buffer, and this method
-                // does not copy one over.
+                // Restores the position from FILE_ID, FIELD_ID and ITEM_ID in this buffer.
                 FetchEQ();
                 // end Restore current fetch
                 //-----------------------------------------------
@@ -365,9 +363,9 @@ namespace Sage.Data.Pervasive.Transactional
         {
             Validations.OpenCursorState(_state);
 
-            // Only the file id is copied across; the field lookup relies on whatever FIELD_ID the
-            // field buffer holds at this point.
+            // The file and field ids are copied across, so the field cursor finds this item's field.
             _fieldBuffer[_numFileID] = this["FILE_ID"];
+            _fieldBuffer[_numFieldID] = this["FIELD_ID"];
 
             bool navOK = _fieldCursor.FetchEQ();
             if (navOK)

@@ -70,6 +70,18 @@ namespace Sage.Data.Pervasive.Transactional
                 Assert.IsTrue (records.FetchEQ ());
                 Assert.AreEqual ("BUDGETS", records.RecordBuffer ["NAME"]);
                 records.Close ();
+
+                // An item of the second field that has items, found by its whole key, keeps its place over RecordCount.
+                IDataCursor items = con.CreateCursor ("DATA_DCT_ITEM_ALPHAS");
+                items.RecordBuffer ["FILE_ID"] = 1;
+                items.RecordBuffer ["FIELD_ID"] = 9;
+                items.RecordBuffer ["ITEM_ID"] = 2;
+                Assert.IsTrue (items.FetchEQ ());
+                Assert.AreEqual ("No", items.RecordBuffer ["VALUE"]);
+                Assert.AreEqual (5, items.RecordCount);
+                Assert.IsTrue (items.FetchCurrent ());
+                Assert.AreEqual ("No", items.RecordBuffer ["VALUE"]);
+                items.Close ();
             }
             finally
             {
