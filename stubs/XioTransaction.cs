@@ -1,18 +1,15 @@
 // Stand-in for the data files' engine (the real engine is not on this machine): this file stands in
 // for the engine's transaction on an accounting data folder.
-using Sage.Data.Pervasive.Internal;
 using Sage.Data.Pervasive.Transactional;
 
 namespace Sage.Data.Pervasive
 {
 	/// <summary>
 	/// A transaction on an accounting data folder. The provider writes nothing, so Commit and
-	/// Rollback only end it; ending it twice throws InvalidOperationException.
+	/// Rollback do nothing.
 	/// </summary>
 	public class XioTransaction : IDataTransaction
 	{
-		private readonly TransactionEnd _end = new TransactionEnd();
-
 		/// <summary>
 		/// The connection and folder are taken and not used.
 		/// </summary>
@@ -21,19 +18,17 @@ namespace Sage.Data.Pervasive
 		}
 
 		/// <summary>
-		/// Ends the transaction.
+		/// Does nothing: there is nothing written to keep.
 		/// </summary>
 		public void Commit()
 		{
-			_end.End();
 		}
 
 		/// <summary>
-		/// Ends the transaction.
+		/// Does nothing: there is nothing written to undo.
 		/// </summary>
 		public void Rollback()
 		{
-			_end.End();
 		}
 	}
 }
