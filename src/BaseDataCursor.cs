@@ -140,6 +140,7 @@ namespace Sage.Data.Pervasive.Transactional
                 // after it, because the scan below can overwrite them.
                 int saveFetch = base.GetInt32(1);
                 int saveMode = base.GetInt32(2);
+                CursorPosition savePos = _curPos;
                 int ret = 0;
 
                 bool result = _mgr.Files.FetchFirst();
@@ -154,9 +155,19 @@ namespace Sage.Data.Pervasive.Transactional
                 //-----------------------------------------------
                 base.PutInt32(1, saveFetch);
                 base.PutInt32(2, saveMode);
-                // Repositions on the saved file and item. If that lookup fails, the cursor is left
-                // at the end.
+                // Repositions on the saved file and item; a cursor that stood before the first row
+                // or past the last one is put back there.
                 FetchEQ();
+                if (savePos == CursorPosition.AtStart)
+                {
+                    FetchFirst();
+                    FetchPrevious();
+                }
+                else if (savePos == CursorPosition.AtEnd)
+                {
+                    FetchLast();
+                    FetchNext();
+                }
                 // end Restore current fetch
                 //-----------------------------------------------
 
@@ -238,7 +249,7 @@ namespace Sage.Data.Pervasive.Transactional
                     }
                     break;
                 // At the end there is no wrap-around; FetchNext keeps returning false until a
-                // FetchFirst, FetchLast or FetchEQ repositions the cursor.
+                // FetchPrevious, FetchFirst, FetchLast or FetchEQ repositions the cursor.
                 case CursorPosition.AtEnd:
                     break;
             }
@@ -270,6 +281,7 @@ namespace Sage.Data.Pervasive.Transactional
                     }
                     break;
                 case CursorPosition.AtEnd:
+                    navOK = MoveFile(false);
                     break;
             }
 
@@ -361,9 +373,11 @@ namespace Sage.Data.Pervasive.Transactional
                 // The _indexer column holds the item id of the row being sought, for example
                 // AUTH_ID.
                 _curIndex = (int)base[_indexer];
+                // A file with no items holds no such row.
                 if (_endIndex == 1)
                 {
-                    navOK = MoveFile(true);
+                    navOK = false;
+                    _curPos = CursorPosition.AtEnd;
                 }
             }
             else

@@ -59,6 +59,8 @@ namespace Sage.Data.Pervasive.Transactional {
 
 				}
 
+				cursor.Close();
+
 			}
 
 			return (TableSchemaInfo[])tables.ToArray(typeof(TableSchemaInfo));

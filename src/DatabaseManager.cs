@@ -87,6 +87,7 @@ namespace Sage.Data.Pervasive.Transactional {
 				row[0] = table.TableName;
 				row[1] = Schema_Tables_TableType_DataTable;
 
+				CheckNotInSchema(tables, row);
 				tables.Rows.Add(row);
 
 			}
@@ -114,6 +115,7 @@ namespace Sage.Data.Pervasive.Transactional {
 					row[0] = info.TableName;
 					row[1] = info.TableType;
 
+					CheckNotInSchema(tables, row);
 					tables.Rows.Add(row);
 
 				}
@@ -123,6 +125,19 @@ namespace Sage.Data.Pervasive.Transactional {
 			finally {
 
 				tables.EndLoadData();
+
+			}
+
+		}
+
+		// Load mode defers the primary key check to EndLoadData, which would keep the duplicate
+		// row and leave constraints off, so a name already listed is refused before it is added.
+		private static void CheckNotInSchema(DataTable tables, DataRow row) {
+
+			if (tables.Rows.Contains(row[0])) {
+
+				throw new ConstraintException(string.Format("{0} {1} is already in {2}.",
+					Schema_Tables_TableName, row[0], Schema_Tables));
 
 			}
 

@@ -72,13 +72,13 @@ namespace Sage.Data.Pervasive.Transactional
             {
                 if (_lastFileID != FileID)
                 {
-                    _lastFileID = FileID;
-
                     if (_curFile != null) _curFile.Close();
                     // The TAG type must implement IVirtualDictionaryFile and take the folder as
                     // its only constructor argument; otherwise the Open call below fails on null.
                     _curFile = Activator.CreateInstance(Tag, _folder) as IVirtualDictionaryFile;
                     _curFile.Open(FileName, CursorMode.Normal);
+                    // Kept only once the file is open, so a failed open is tried again.
+                    _lastFileID = FileID;
                 }
                 return _curFile.Dictionary;
             }

@@ -173,6 +173,7 @@ namespace Sage.Data.Pervasive.Transactional
                     
                 int saveFetch = base.GetInt32(1);
                 int saveMode = base.GetInt32(2);
+                CursorPosition savePos = _curPos;
                 int ret = 0;
 
                 bool result = _fieldCursor.FetchFirst();
@@ -187,8 +188,19 @@ namespace Sage.Data.Pervasive.Transactional
                 //-----------------------------------------------
                 base.PutInt32(1, saveFetch);
                 base.PutInt32(2, saveMode);
-                // Restores the position from FILE_ID, FIELD_ID and ITEM_ID in this buffer.
+                // Restores the position from FILE_ID, FIELD_ID and ITEM_ID in this buffer; a cursor
+                // that stood before the first item or past the last one is put back there.
                 FetchEQ();
+                if (savePos == CursorPosition.AtStart)
+                {
+                    FetchFirst();
+                    FetchPrevious();
+                }
+                else if (savePos == CursorPosition.AtEnd)
+                {
+                    FetchLast();
+                    FetchNext();
+                }
                 // end Restore current fetch
                 //-----------------------------------------------
 
@@ -294,6 +306,7 @@ namespace Sage.Data.Pervasive.Transactional
                     }
                     break;
                 case CursorPosition.AtEnd:
+                    navOK = MoveFile(false);
                     break;
             }
 
@@ -374,9 +387,11 @@ namespace Sage.Data.Pervasive.Transactional
                 _endIndex = NumItems + 1; 
                 // ITEM_ID is taken as given and not checked against NumItems.
                 _curIndex = (int)this["ITEM_ID"];
+                // A field with no items holds no such item.
                 if (_endIndex == 1)
                 {
-                    navOK = MoveFile(true);
+                    navOK = false;
+                    _curPos = CursorPosition.AtEnd;
                 }
             }
             else

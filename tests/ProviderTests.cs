@@ -40,6 +40,21 @@ namespace Sage.Data.Pervasive.Transactional
                 for (Boolean next = menus.FetchFirst (); next; next = menus.FetchNext ())
                     tags.Add (menus.RecordBuffer ["FILENAME"] + ":" + ((Object []) menus.RecordBuffer ["TAG"]) [0]);
                 CollectionAssert.AreEqual (new String [] { "GLUSER:User", "GL:System" }, tags);
+
+                // Secure defs: GLT has two, PAY none, DATABASE one, ESTIMATE none. A count keeps a
+                // new cursor before the first row and a walked-out one past the last.
+                IDataCursor secure = con.CreateCursor ("SYSTEM_DCT_SECURE_DEFS");
+                Assert.AreEqual (3, secure.RecordCount);
+                Assert.IsTrue (secure.FetchNext ());
+                Assert.AreEqual ("GL_POST", secure.RecordBuffer ["NAME"]);
+                while (secure.FetchNext ()) { }
+                Assert.AreEqual (3, secure.RecordCount);
+                Assert.IsTrue (secure.FetchPrevious ());
+                Assert.AreEqual ("DB_EDIT", secure.RecordBuffer ["NAME"]);
+                secure.RecordBuffer ["FILE_ID"] = 2;
+                secure.RecordBuffer ["SECURE_ID"] = 1;
+                Assert.IsFalse (secure.FetchEQ ());
+                secure.Close ();
             }
             finally
             {
@@ -73,6 +88,9 @@ namespace Sage.Data.Pervasive.Transactional
 
                 // An item of the second field that has items, found by its whole key, keeps its place over RecordCount.
                 IDataCursor items = con.CreateCursor ("DATA_DCT_ITEM_ALPHAS");
+                Assert.AreEqual (5, items.RecordCount);
+                Assert.IsTrue (items.FetchNext ());
+                Assert.AreEqual ("Open", items.RecordBuffer ["VALUE"]);
                 items.RecordBuffer ["FILE_ID"] = 1;
                 items.RecordBuffer ["FIELD_ID"] = 9;
                 items.RecordBuffer ["ITEM_ID"] = 2;
@@ -81,6 +99,13 @@ namespace Sage.Data.Pervasive.Transactional
                 Assert.AreEqual (5, items.RecordCount);
                 Assert.IsTrue (items.FetchCurrent ());
                 Assert.AreEqual ("No", items.RecordBuffer ["VALUE"]);
+                // Back from the end to the last item; field 1 has no items to find.
+                while (items.FetchNext ()) { }
+                Assert.AreEqual (5, items.RecordCount);
+                Assert.IsTrue (items.FetchPrevious ());
+                Assert.AreEqual ("No", items.RecordBuffer ["VALUE"]);
+                items.RecordBuffer ["FIELD_ID"] = 1;
+                Assert.IsFalse (items.FetchEQ ());
                 items.Close ();
             }
             finally

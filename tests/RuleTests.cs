@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.IO;
 using Sage.Configuration;
 using Sage.Data;
@@ -7,7 +8,7 @@ using NUnit.Framework;
 namespace Sage.Data.Pervasive.Transactional
 {
     /// <summary>
-    /// The rules the jobs rest on: path urls, file scans, row buffers and index checks.
+    /// The rules the jobs rest on: path urls, file scans, row buffers, the table catalogue and index checks.
     /// </summary>
     [TestFixture]
     public class RuleTests
@@ -46,6 +47,16 @@ namespace Sage.Data.Pervasive.Transactional
             Assert.AreEqual (String.Empty, cursor.GetString (1));
             Assert.AreEqual (0, cursor.GetInt32 (1));
             Assert.IsFalse (cursor.GetBoolean (2));
+        }
+
+        [Test] public void SchemaNamesAreUnique ()
+        {
+            DatabaseManager db = new DatabaseManager ("TEST", null);
+            db.AddTable (new DataTable ("A"));
+
+            // The duplicate is refused and not kept: ZZ_SCHEMA_TABLES and A stay.
+            Assert.Throws<ConstraintException> (() => db.AddTable (new DataTable ("A")));
+            Assert.AreEqual (2, TestData.Column (db.Tables (), "TABLE_NAME").Count);
         }
 
         [Test] public void IndexNumbers ()
