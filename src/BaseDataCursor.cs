@@ -156,17 +156,16 @@ namespace Sage.Data.Pervasive.Transactional
                 base.PutInt32(1, saveFetch);
                 base.PutInt32(2, saveMode);
                 // Repositions on the saved file and item; a cursor that stood before the first row
-                // or past the last one is put back there.
-                FetchEQ();
+                // is put back there, and one past the last stays there, as the count leaves the
+                // scan past its end.
                 if (savePos == CursorPosition.AtStart)
                 {
                     FetchFirst();
                     FetchPrevious();
                 }
-                else if (savePos == CursorPosition.AtEnd)
+                else if (savePos == CursorPosition.Normal)
                 {
-                    FetchLast();
-                    FetchNext();
+                    FetchEQ();
                 }
                 // end Restore current fetch
                 //-----------------------------------------------

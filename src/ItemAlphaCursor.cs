@@ -189,17 +189,16 @@ namespace Sage.Data.Pervasive.Transactional
                 base.PutInt32(1, saveFetch);
                 base.PutInt32(2, saveMode);
                 // Restores the position from FILE_ID, FIELD_ID and ITEM_ID in this buffer; a cursor
-                // that stood before the first item or past the last one is put back there.
-                FetchEQ();
+                // that stood before the first item is put back there, and one past the last stays
+                // there, as the count leaves the field cursor past its end.
                 if (savePos == CursorPosition.AtStart)
                 {
                     FetchFirst();
                     FetchPrevious();
                 }
-                else if (savePos == CursorPosition.AtEnd)
+                else if (savePos == CursorPosition.Normal)
                 {
-                    FetchLast();
-                    FetchNext();
+                    FetchEQ();
                 }
                 // end Restore current fetch
                 //-----------------------------------------------
