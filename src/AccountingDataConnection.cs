@@ -237,7 +237,7 @@ namespace Sage.Data.Pervasive.Transactional
 		public void Open()
 		{
 			Validations.ClosedConnectState(_state);
-			bool no_open_errors = true;
+			bool open_failed = true;
 			try
 			{
 				_state = ConnectState.Open;
@@ -245,13 +245,13 @@ namespace Sage.Data.Pervasive.Transactional
 				_tg = new TransactionGroup();
 				_db = new DatabaseManager("Accounting Data", this);
 				OpenInitialization();
-				// Despite its name, the flag stays true until every step succeeds; any exception
-				// leaves it true and triggers Close.
-				no_open_errors = false;
+				// The flag stays true until every step succeeds; any exception leaves it true and
+				// triggers Close.
+				open_failed = false;
 			}
 			finally
 			{
-				if (no_open_errors) { Close(); }
+				if (open_failed) { Close(); }
 			}
 		}
 

@@ -140,7 +140,7 @@ namespace Sage.Data.Pervasive.Transactional
 		public void Open()
 		{
 			Validations.ClosedConnectState(_state);
-			bool no_open_errors = true;
+			bool open_failed = true;
 			try
 			{
 				// Unlike EstimatingDatabaseConnection, State is set before the folder check, so a
@@ -155,11 +155,11 @@ namespace Sage.Data.Pervasive.Transactional
 				_tg = new TransactionGroup();
 				_db = new DatabaseManager("Estimating Data", this);
 				OpenInitialization();
-				no_open_errors = false;
+				open_failed = false;
 			}
 			finally
 			{
-				if (no_open_errors) { Close(); }
+				if (open_failed) { Close(); }
 			}
 		}
 

@@ -181,7 +181,7 @@ namespace Sage.Data.Pervasive.Transactional
 		public void Open()
 		{
 			Validations.ClosedConnectState(_state);
-			bool no_open_errors = true;
+			bool open_failed = true;
 			try
 			{
 				// Checked before State becomes Open, so a missing folder throws while the
@@ -196,11 +196,11 @@ namespace Sage.Data.Pervasive.Transactional
 				_tg = new TransactionGroup();
 				_db = new DatabaseManager("Estimating Database", this);
 				OpenInitialization();
-				no_open_errors = false;
+				open_failed = false;
 			}
 			finally
 			{
-				if (no_open_errors) { Close(); }
+				if (open_failed) { Close(); }
 			}
 		}
 

@@ -245,7 +245,7 @@ namespace Sage.Data.Pervasive.Transactional
 					"DatabaseQualifier");
 			}
 
-			bool no_open_errors = true;
+			bool open_failed = true;
 			try
 			{
 				_state = ConnectState.Open;
@@ -253,11 +253,11 @@ namespace Sage.Data.Pervasive.Transactional
 				_df = new DataFolder();
 				_db = new DatabaseManager("System", this);
 				OpenInitialization();
-				no_open_errors = false;
+				open_failed = false;
 			}
 			finally
 			{
-				if (no_open_errors) { Close(); }
+				if (open_failed) { Close(); }
 			}
 		}
 
