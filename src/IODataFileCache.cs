@@ -228,7 +228,7 @@ namespace Sage.Data.Pervasive.Transactional {
 						// stays open after its last reference goes.
 						if (fi.TableRefs.Count == 0 && !fi.HasLocks) {
 
-							((IVirtualDictionaryFile)fi.DataFileRef).Close();
+							fi.DataFileRef.Close();
 
 							// Removing during the loop is allowed only because the method returns
 							// at once.

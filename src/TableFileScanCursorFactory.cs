@@ -120,7 +120,7 @@ namespace Sage.Data.Pervasive.Transactional
             // Dictionary matches carry the file class to open them with, a false flag and then the
             // FILE_ID. This is the same leading pair the test fixtures pass for "*.DCT" scans,
             // with the identifier appended.
-            usrData = new Object [] { typeof (TsioDictionaryFile) as Type, false, buffer ["FILE_ID"] };
+            usrData = new Object [] { typeof (TsioDictionaryFile), false, buffer ["FILE_ID"] };
 
             parentDirectory = String.Format ("{0}_{1}", form, extn);
             parentDirectory = Path.Combine (Path.Combine (directory, "PVData"), parentDirectory);
