@@ -138,8 +138,8 @@ namespace Sage.Data.Pervasive.Transactional
                     
                 // Fields 1 and 2 of this row buffer are saved before the scan and written back
                 // after it, because the scan below can overwrite them.
-                int saveFetch = base.GetInt32(1);
-                int saveMode = base.GetInt32(2);
+                int saveFileID = base.GetInt32(1);
+                int saveItemID = base.GetInt32(2);
                 CursorPosition savePos = _curPos;
                 int ret = 0;
 
@@ -153,8 +153,8 @@ namespace Sage.Data.Pervasive.Transactional
                 //-----------------------------------------------
                 // begin Restore current fetch
                 //-----------------------------------------------
-                base.PutInt32(1, saveFetch);
-                base.PutInt32(2, saveMode);
+                base.PutInt32(1, saveFileID);
+                base.PutInt32(2, saveItemID);
                 // Repositions on the saved file and item; a cursor that stood before the first row
                 // is put back there, and one past the last stays there, as the count leaves the
                 // scan past its end.

@@ -171,8 +171,8 @@ namespace Sage.Data.Pervasive.Transactional
             {
                 Validations.OpenCursorState(_state);
                     
-                int saveFetch = base.GetInt32(1);
-                int saveMode = base.GetInt32(2);
+                int saveFileID = base.GetInt32(1);
+                int saveFieldID = base.GetInt32(2);
                 CursorPosition savePos = _curPos;
                 int ret = 0;
 
@@ -186,8 +186,8 @@ namespace Sage.Data.Pervasive.Transactional
                 //-----------------------------------------------
                 // begin Restore current fetch
                 //-----------------------------------------------
-                base.PutInt32(1, saveFetch);
-                base.PutInt32(2, saveMode);
+                base.PutInt32(1, saveFileID);
+                base.PutInt32(2, saveFieldID);
                 // Restores the position from FILE_ID, FIELD_ID and ITEM_ID in this buffer; a cursor
                 // that stood before the first item is put back there, and one past the last stays
                 // there, as the count leaves the field cursor past its end.
