@@ -125,16 +125,16 @@ namespace Sage.Data.Pervasive.Transactional
 
 			// Passed as extra arguments to the menu, inquiry and formula specifications: names
 			// ending in USER get "User", two-character names get "System".
-			object[] filterAnySubstring = { "System" };
-			object[] filterStartSubstring = { "User" };
+			object[] systemTag = { "System" };
+			object[] userTag = { "User" };
 
 			var mnu = new FileScanner();
 			{
 				// Report Menus
 				string path = Paths.ResolveUrl(@"tsPath://Accounting.Reports");
-				mnu.AddSpecification(path, "*USER.MNU", filterStartSubstring);
+				mnu.AddSpecification(path, "*USER.MNU", userTag);
 				// "??" matches exactly two characters before the extension.
-				mnu.AddSpecification(path, "??.MNU", filterAnySubstring);
+				mnu.AddSpecification(path, "??.MNU", systemTag);
 
 				cf.Add(TableName_FileScan_ReportMenu, mnu);
 			}
@@ -143,8 +143,8 @@ namespace Sage.Data.Pervasive.Transactional
 			{
 				// Inquiries
 				string path = Paths.ResolveUrl(@"tsPath://Accounting.Inquiries");
-				inq.AddSpecification(path, "*USER.INQ", filterStartSubstring);
-				inq.AddSpecification(path, "??.INQ", filterAnySubstring);
+				inq.AddSpecification(path, "*USER.INQ", userTag);
+				inq.AddSpecification(path, "??.INQ", systemTag);
 
 				cf.Add(TableName_FileScan_Inquiry, inq);
 			}
@@ -162,8 +162,8 @@ namespace Sage.Data.Pervasive.Transactional
 			{
 				// Formulas
 				string path = Paths.ResolveUrl(@"tsPath://Accounting.Formulas");
-				frm.AddSpecification(path, "*USER.FRM", filterStartSubstring);
-				frm.AddSpecification(path, "??.FRM", filterAnySubstring);
+				frm.AddSpecification(path, "*USER.FRM", userTag);
+				frm.AddSpecification(path, "??.FRM", systemTag);
 
 				cf.Add(TableName_FileScan_Formula, frm);
 			}
