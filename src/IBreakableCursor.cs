@@ -1,7 +1,7 @@
 namespace Sage.Data.Pervasive.Transactional
 {
 	/// <summary>
-	/// Summary description for IBreakable.
+	/// Summary description for IBreakableCursor.
 	/// </summary>
 	internal interface IBreakableCursor
 	{

@@ -1,7 +1,7 @@
 namespace Sage.Data.Pervasive.Transactional
 {
 	/// <summary>
-	/// Summary description for IFileManagerBase.
+	/// Summary description for IFileManager.
 	/// </summary>
 	public interface IFileManager
 	{
