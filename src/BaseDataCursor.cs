@@ -70,7 +70,7 @@ namespace Sage.Data.Pervasive.Transactional
                         break;
                     }
                 }
-                while (_endIndex == 1); // skip auth or faith, etc.
+                while (_endIndex == 1); // skip files with no items
             }
             else // moving backwards
             {
@@ -90,7 +90,7 @@ namespace Sage.Data.Pervasive.Transactional
                         _curPos = CursorPosition.AtStart;
                     }
                 }
-                while (navOK && _endIndex == 1); // skip auth or faith, etc.
+                while (navOK && _endIndex == 1); // skip files with no items
             }
 
             return navOK;

@@ -83,7 +83,7 @@ namespace Sage.Data.Pervasive.Transactional
                         break;
                     }
                 }
-                while (_endIndex == 1); // skip auth or faith, etc.
+                while (_endIndex == 1); // skip fields with no items
             }
             else // moving backwards
             {
@@ -101,7 +101,7 @@ namespace Sage.Data.Pervasive.Transactional
                         _curPos = CursorPosition.AtStart;
                     }
                 }
-                while (navOK && _endIndex == 1); // skip auth or faith, etc.
+                while (navOK && _endIndex == 1); // skip fields with no items
             }
 
             return navOK;
