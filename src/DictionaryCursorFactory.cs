@@ -56,8 +56,7 @@ namespace Sage.Data.Pervasive.Transactional
             IDataCursor scanner     = _con.CreateCursor(dctType.CursorName, mode, open_incompatible);
             // The manager type must have a constructor taking (IVirtualDataFolder, IDataCursor),
             // or this call fails at run time.
-            IFileManager mgr        = (IFileManager)Activator.CreateInstance(dctType.ManagerType, _folder, scanner);
-            return mgr;
+            return (IFileManager)Activator.CreateInstance(dctType.ManagerType, _folder, scanner);
         }
 
 
